@@ -1,0 +1,14 @@
+using System.Web.UI.WebControls;
+
+namespace FTWebControl
+{
+    public class FTWebLabel : Label { }
+
+    public class FTWebLiteral : Literal { }
+
+    public class FTWebButton : Button { }
+
+    public class FTWebRequiredFieldValidator : RequiredFieldValidator { }
+
+    public class FTWebRegularExpressionValidator : RegularExpressionValidator { }
+}
