@@ -127,6 +127,13 @@ public partial class ForgotPwd : FT.BasePage, System.Web.SessionState.IRequiresS
             IsMobileRequest = FT.Utility.IsMobileDevice();
             IsTabletRequest = FT.Utility.IsTabletDevice();
             strCSS = FT.Utility.IncludeCSS("Common");
+            #region full path of jpgeimage
+
+            if (IsTabletRequest)
+            {
+                strJpegImagePath = "../" + strJpegImagePath;
+            }
+            #endregion
 
             if (!this.Page.IsPostBack)
             {
@@ -235,14 +242,6 @@ public partial class ForgotPwd : FT.BasePage, System.Web.SessionState.IRequiresS
         #endregion
 
         ConfigPTNOptn();
-
-        #region full path of jpgeimage
-
-        if (IsTabletRequest)
-        {
-            strJpegImagePath = "../" + strJpegImagePath;
-        }
-        #endregion
 
         hidSecretQA.Value = "";
         hidparam1.Value = "";

@@ -3,13 +3,14 @@ using System.Linq;
 using FT.GenericBL;
 using Xunit;
 
-namespace ForgotPwd.Tests
+namespace netTradingDS.Tests
 {
     /// <summary>
     /// The page's jobs, through the served site on MariaDB.
     /// </summary>
     public class ForgotPwdPageTests
     {
+        private const string ConfigTitle = "Trading - Forgot Password";
         private const string NotMapped = "This client is not mapped to ECipher Numeric Grid.";
 
         private static Browser OpenForm(string path = "ForgotPwd.aspx", string captcha = "OFF")
@@ -150,6 +151,44 @@ namespace ForgotPwd.Tests
             Assert.Contains("<input name=\"txtClientID\" id=\"txtClientID\" type=\"text\"", form.Html);
             Assert.DoesNotContain("ABC123", form.Html);
             Assert.Contains("<label>Email ID</label>", form.Html);
+        }
+
+        [Fact]
+        public void CaptchaImageIsAJpegOnceTheFormHasSetACode()
+        {
+            Browser form = OpenForm(captcha: "ON");
+
+            var image = form.Fetch("JpegImage.aspx");
+
+            Assert.Equal("image/jpeg", image.Content.Headers.ContentType.MediaType);
+            Assert.Equal(new byte[] { 0xFF, 0xD8 }, image.Content.ReadAsByteArrayAsync().Result.Take(2));
+        }
+
+        [Fact]
+        public void TabletGetsTheTabletFormAgainOnClear()
+        {
+            WebAdmin.Settings(captcha: "ON");
+            Browser tablet = new Browser("Mozilla/5.0 (iPad; CPU OS 17_0 like Mac OS X) Safari/604.1").Open("Tablet/ForgotPwdTablet.aspx");
+            Assert.Contains("Net.Net " + ConfigTitle, tablet.Html);
+            Assert.Contains("placeholder=\"Email ID\"", tablet.Html);
+
+            tablet.Post("btnRefresh", "Refresh");
+            Assert.Contains("<img src=\"../JpegImage.aspx\"", tablet.Html);
+
+            tablet.Post("btnClear", "Clear");
+            Assert.Contains("Net.Net " + ConfigTitle, tablet.Html);
+            Assert.Contains("placeholder=\"Email ID\"", tablet.Html);
+        }
+
+        [Fact]
+        public void PhoneSubmitKeepsTheDynamicFields()
+        {
+            string clientId = WebAdmin.Client();
+
+            Browser page = Submit(OpenForm("ForgotPwd.aspx?iwin=y"), clientId, "txtparam2", "9999999999");
+
+            Assert.Equal(MsgManager.GetMsgCodeValue("11006"), page.Text("lblErrMsg"));
+            Assert.Contains("<label>Mobile No</label>", page.Html);
         }
     }
 }

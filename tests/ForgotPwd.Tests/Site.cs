@@ -7,7 +7,7 @@ using MySqlConnector;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-namespace ForgotPwd.Tests
+namespace netTradingDS.Tests
 {
     /// <summary>
     /// The served site as a browser uses it: one session cookie, and each post sends back the form's fields.
