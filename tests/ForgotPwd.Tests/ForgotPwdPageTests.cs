@@ -11,7 +11,6 @@ namespace netTradingDS.Tests
     public class ForgotPwdPageTests
     {
         private const string ConfigTitle = "Trading - Forgot Password";
-        private const string NotMapped = "This client is not mapped to ECipher Numeric Grid.";
 
         private static Browser OpenForm(string path = "ForgotPwd.aspx", string captcha = "OFF")
         {
@@ -30,6 +29,13 @@ namespace netTradingDS.Tests
         private static Browser SwitchMode(Browser form, string mode)
         {
             return form.Post("rdoMode", mode, "__EVENTTARGET", "rdoMode_" + (mode == "UA" ? 1 : 2));
+        }
+
+        /// <summary>the text of a message code, or the page's own text as given</summary>
+        private static string Message(string codeOrText)
+        {
+            string text = MsgManager.GetMsgCodeValue(codeOrText);
+            return text == "" ? codeOrText : text;
         }
 
         private static long Count(string sql, string clientId)
@@ -74,7 +80,7 @@ namespace netTradingDS.Tests
 
             Browser page = Submit(OpenForm(), clientId, field, value);
 
-            Assert.Equal(MsgManager.GetMsgCodeValue(expected) == "" ? expected : MsgManager.GetMsgCodeValue(expected), page.Text("lblErrMsg"));
+            Assert.Equal(Message(expected), page.Text("lblErrMsg"));
             Assert.Equal(0, Count("SELECT COUNT(*) FROM tblForgotPwdRequests WHERE sClientId = @p0", clientId));
         }
 
@@ -105,14 +111,14 @@ namespace netTradingDS.Tests
 
         [Theory]
         [InlineData(4, "11009")]
-        [InlineData(3, NotMapped)]
+        [InlineData(3, "This client is not mapped to ECipher Numeric Grid.")]
         public void Reset2FAPasswordIsForNumericGridClientsOnly(int vendorId, string expected)
         {
             string clientId = WebAdmin.Client(vendorId: vendorId);
 
             Browser page = Submit(SwitchMode(OpenForm(), "R2FA"), clientId, "chkPwd", null);
 
-            Assert.Equal(expected == NotMapped ? NotMapped : MsgManager.GetMsgCodeValue(expected), page.Text("lblErrMsg"));
+            Assert.Equal(Message(expected), page.Text("lblErrMsg"));
         }
 
         [Theory]
