@@ -688,7 +688,7 @@ public partial class ForgotPwd : FT.BasePage, System.Web.SessionState.IRequiresS
                     intPTNOption = 1;
                 }
 
-                if (hidSecretQA.Value == "ON")
+                if (divSecretQA.Visible)
                 {
                     nSecretQA = 1;
                     int nSecretQuestionCode = Int32.Parse(ddlSecretQuest.Value);
@@ -892,7 +892,7 @@ public partial class ForgotPwd : FT.BasePage, System.Web.SessionState.IRequiresS
 
     protected void csvForgotPwd_ServerValidate(object source, ServerValidateEventArgs args)
     {
-        if (hidSecretQA.Value == "ON")
+        if (divSecretQA.Visible)
         {
             if (ddlSecretQuest.SelectedIndex == 0)
             {

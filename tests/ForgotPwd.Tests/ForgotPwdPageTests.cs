@@ -134,14 +134,17 @@ namespace netTradingDS.Tests
             Assert.Contains(MsgManager.GetMsgCodeValue(expected), page.Html);
         }
 
-        [Fact]
-        public void NoSecretQuestionChosenIsRefused()
+        [Theory]
+        [InlineData("ON", "ddlSecretQuest", "0", "Please select Secret Question")]
+        [InlineData("", "ddlSecretQuest", "0", "Please select Secret Question")]
+        [InlineData("", "txtSecretAns", "Blue Hill", "11006")]
+        public void SecretQuestionIsAskedEvenWithTheFormsFlagCleared(string flag, string field, string value, string expected)
         {
             string clientId = WebAdmin.Client();
 
-            Browser page = Submit(OpenForm(), clientId, "ddlSecretQuest", "0");
+            Browser page = Submit(OpenForm(), clientId, "hidSecretQA", flag, field, value);
 
-            Assert.Contains("Please select Secret Question", page.Html);
+            Assert.Contains(Message(expected), page.Html);
             Assert.Equal(0, Count("SELECT COUNT(*) FROM tblForgotPwdRequests WHERE sClientId = @p0", clientId));
         }
 
