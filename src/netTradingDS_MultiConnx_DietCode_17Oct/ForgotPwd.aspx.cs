@@ -89,25 +89,6 @@ public partial class ForgotPwd : FT.BasePage, System.Web.SessionState.IRequiresS
     public bool isProductNameSL;
     #endregion
 
-    #region Instantiated Properties
-
-    protected new System.Web.Profile.DefaultProfile Profile
-    {
-        get
-        {
-            return ((System.Web.Profile.DefaultProfile)(this.Context.Profile));
-        }
-    }
-    protected new ASP.global_asax ApplicationInstance
-    {
-        get
-        {
-            return ((ASP.global_asax)(this.Context.ApplicationInstance));
-        }
-    }
-
-    #endregion Instantiated Properties
-
     #region Methods
 
     #region Page Events
