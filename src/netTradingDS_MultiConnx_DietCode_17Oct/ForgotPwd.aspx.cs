@@ -84,7 +84,6 @@ public partial class ForgotPwd : FT.BasePage, System.Web.SessionState.IRequiresS
     protected string useVKCaption = string.Empty;
     protected string strCSS = string.Empty;
     private Database dbWebAdmin;
-    private Random random;
     protected string strJpegImagePath = "JpegImage.aspx";
     public bool isProductNameSL;
     #endregion
@@ -480,7 +479,7 @@ public partial class ForgotPwd : FT.BasePage, System.Web.SessionState.IRequiresS
         {
             for (int i = 0; i < 6; i++)
             {
-                strCaptchaText += Convert.ToString(chars[NextSecureIndex(rng, intMax)]);
+                strCaptchaText += chars[NextSecureIndex(rng, intMax)];
             }
         }
         return strCaptchaText;
@@ -676,8 +675,7 @@ public partial class ForgotPwd : FT.BasePage, System.Web.SessionState.IRequiresS
                 }
                 if (divCaptcha.Visible)
                 {
-                    string strCaptchaText;
-                    strCaptchaText = FT.SessionManager.GetSessionValue("CaptchaImageText");
+                    string strCaptchaText = FT.SessionManager.GetSessionValue("CaptchaImageText");
                     if (txtCode.Text.ToUpper() != strCaptchaText.ToUpper())
                     {
                         strResponse = FT.GenericBL.MsgManager.GetMsgCodeValue("11005");
@@ -831,8 +829,7 @@ public partial class ForgotPwd : FT.BasePage, System.Web.SessionState.IRequiresS
             if (dbWebAdmin == null)
                 dbWebAdmin = DatabaseFactory.CreateDatabase(strWAConn, true);
 
-            object orObject = dbWebAdmin.ExecuteScalar("stp_GetGroupId", strUserId);
-            strGroupId = Convert.ToString(orObject);
+            strGroupId = Convert.ToString(dbWebAdmin.ExecuteScalar("stp_GetGroupId", strUserId));
         }
         catch (Exception ex)
         {
@@ -962,8 +959,7 @@ public partial class ForgotPwd : FT.BasePage, System.Web.SessionState.IRequiresS
     public DataSet LoadECipherRules()
     {
         Database dbWebAdmin = DatabaseFactory.CreateDatabase(GenericConfigManager.WEBADMIN_CONN_STRING, true);
-        DataSet dsECipherRules = dbWebAdmin.ExecuteDataSet("stp_WAGetECipher");
-        return dsECipherRules;
+        return dbWebAdmin.ExecuteDataSet("stp_WAGetECipher");
     }
 
     protected void rdoMode_SelectionChanged(object sender, EventArgs e)
@@ -999,11 +995,10 @@ public partial class ForgotPwd : FT.BasePage, System.Web.SessionState.IRequiresS
             strResponse = GetGroupId(txtClientID.Value.ToUpper(), GenericConfigManager.WEBADMIN_CONN_STRING);            
         }
 
-        char cParsingSeperator = Convert.ToChar("|");
-        string[] arrStr;
+        char cParsingSeperator = '|';
 
-        string strResult = FT.Utility.ReGenerateCipherCode(txtClientID.Value.ToUpper(), strResponse.ToUpper(), 1.ToString());
-        arrStr = strResult.Split(cParsingSeperator);
+        string strResult = FT.Utility.ReGenerateCipherCode(txtClientID.Value.ToUpper(), strResponse.ToUpper(), "1");
+        string[] arrStr = strResult.Split(cParsingSeperator);
 
         if (arrStr[0] == "0")
         {
@@ -1019,7 +1014,7 @@ public partial class ForgotPwd : FT.BasePage, System.Web.SessionState.IRequiresS
     private void Unlock2FAStatus()
     {
         FT.UserBL.User objUser = new FT.UserBL.User(txtClientID.Value.ToUpper(), txtMemberID.Value.ToUpper());
-        if(objUser.VendorId == Convert.ToInt32("3") || objUser.VendorId == Convert.ToInt32("4"))//ECipher's PTN, ECipher's Offline
+        if(objUser.VendorId == 3 || objUser.VendorId == 4)//ECipher's PTN, ECipher's Offline
         {
             UpdatePTNTokenState(1, objUser.VendorId.ToString(), objUser.AuthStatus.ToString(),objUser.TokenId);//PTN
         }
@@ -1039,8 +1034,7 @@ public partial class ForgotPwd : FT.BasePage, System.Web.SessionState.IRequiresS
              strResponse = GetGroupId(txtClientID.Value.ToUpper(), GenericConfigManager.WEBADMIN_CONN_STRING);
             
         }
-        GenericResponse retVal;
-        retVal = FT.TradingBL.User.UpdateUserTokenDetails(FT.GenericBL.GenericConfigManager.WEBADMIN_CONN_STRING, txtClientID.Value.ToUpper(),strResponse.ToUpper() , strTokenId, strVendor, strAuthStatus, newState);
+        GenericResponse retVal = FT.TradingBL.User.UpdateUserTokenDetails(FT.GenericBL.GenericConfigManager.WEBADMIN_CONN_STRING, txtClientID.Value.ToUpper(),strResponse.ToUpper() , strTokenId, strVendor, strAuthStatus, newState);
 
         return retVal.ResponseStatus;
     }
@@ -1050,8 +1044,7 @@ public partial class ForgotPwd : FT.BasePage, System.Web.SessionState.IRequiresS
     /// </summary>
     private bool UpdateTokenState(string tokenId, short newState)
     {
-        GenericResponse retVal;
-        retVal = FT.TradingBL.User.UpdateTokenState(FT.GenericBL.GenericConfigManager.WEBADMIN_CONN_STRING, tokenId, newState.ToString());
+        GenericResponse retVal = FT.TradingBL.User.UpdateTokenState(FT.GenericBL.GenericConfigManager.WEBADMIN_CONN_STRING, tokenId, newState.ToString());
 
         return retVal.ResponseStatus;
     }
