@@ -908,16 +908,16 @@ public partial class ForgotPwd : FT.BasePage, System.Web.SessionState.IRequiresS
 
     private bool IsValidMACAddress(string strOrMACAdress)
     {
-        bool blOrIsValidMAC = false;
+        bool blIsValidMAC = false;
 
         string strMACAdress = strOrMACAdress.Trim();
 
         if (!strMACAdress.StartsWith("SocketException") && !strMACAdress.StartsWith("Exception") && (strMACAdress != "not found") && (strMACAdress != "undefined") && !string.IsNullOrEmpty(strMACAdress))
         {
-            blOrIsValidMAC = true;
+            blIsValidMAC = true;
         }
 
-        return blOrIsValidMAC;
+        return blIsValidMAC;
     }
 
     #endregion Private Methods
