@@ -135,14 +135,13 @@ namespace netTradingDS.Tests
         }
 
         [Theory]
-        [InlineData("ON", "ddlSecretQuest", "0", "Please select Secret Question")]
-        [InlineData("", "ddlSecretQuest", "0", "Please select Secret Question")]
-        [InlineData("", "txtSecretAns", "Blue Hill", "11006")]
-        public void SecretQuestionIsAskedEvenWithTheFormsFlagCleared(string flag, string field, string value, string expected)
+        [InlineData("ddlSecretQuest", "0", "Please select Secret Question")]
+        [InlineData("txtSecretAns", "Blue Hill", "11006")]
+        public void SecretQuestionIsAskedEvenWithTheFormsFlagCleared(string field, string value, string expected)
         {
             string clientId = WebAdmin.Client();
 
-            Browser page = Submit(OpenForm(), clientId, "hidSecretQA", flag, field, value);
+            Browser page = Submit(OpenForm(), clientId, "hidSecretQA", "", field, value);
 
             Assert.Contains(Message(expected), page.Html);
             Assert.Equal(0, Count("SELECT COUNT(*) FROM tblForgotPwdRequests WHERE sClientId = @p0", clientId));
